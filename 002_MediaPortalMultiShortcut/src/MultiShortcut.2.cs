@@ -4,12 +4,8 @@ using System.ComponentModel;
 using MediaPortal.Configuration;
 using MediaPortal.GUI.Library;
 using MediaPortal.Player;
-using MediaPortal.Picture;
 using MediaPortal.Profile;
-using MediaPortal.Ripper;
-using MediaPortal.Util;
 using MediaPortal.Dialogs;
-using Processes;
 
 namespace MediaPortal.MultiShortcut
 {

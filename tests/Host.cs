@@ -1,0 +1,106 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using MediaPortal;
+using MediaPortal.GUI.Library;
+
+/// <summary>
+/// A media center folder with the plugin installed as a user installs it (the plugin in
+/// plugins/windows/, its texts in language/MultiShortcut/), and an AppDomain based there in which
+/// a test runs the stand-in's code as its start does.
+/// </summary>
+sealed class Host : IDisposable
+{
+  public readonly string Folder = Path.Combine(Path.GetTempPath(), "mp-" + Guid.NewGuid().ToString("N"));
+  private AppDomain domain;
+
+  public Host(string pluginFile = "MultiShortcut.dll", bool language = true)
+  {
+    string bin = AppDomain.CurrentDomain.BaseDirectory;
+    string plugins = Path.Combine(Folder, "plugins", "windows");
+    Directory.CreateDirectory(plugins);
+    foreach (string file in new[] { "MediaPortal.exe", "Tests.dll", "xunit.assert.dll" })
+      File.Copy(Path.Combine(bin, file), Path.Combine(Folder, file));
+    File.Copy(Path.Combine(bin, "MultiShortcut.dll"), Path.Combine(plugins, pluginFile));
+    File.Copy(Path.Combine(bin, "plugins", "windows", "libuser32.so"), Path.Combine(plugins, "libuser32.so"));
+    if (language)
+    {
+      Directory.CreateDirectory(Path.Combine(Folder, "language", "MultiShortcut"));
+      File.Copy(Path.Combine(bin, "language", "MultiShortcut", "strings_en.xml"), Path.Combine(Folder, "language", "MultiShortcut", "strings_en.xml"));
+    }
+    Restart();
+  }
+
+  /// <summary>Ends the media center's run and starts a new one in the same folder.</summary>
+  public void Restart()
+  {
+    if (domain != null) AppDomain.Unload(domain);
+    domain = AppDomain.CreateDomain("MediaPortal", null, new AppDomainSetup { ApplicationBase = Folder });
+  }
+
+  public void Run(CrossAppDomainDelegate code)
+  {
+    domain.DoCallBack(code);
+  }
+
+  public object this[string key]
+  {
+    get { return domain.GetData(key); }
+    set { domain.SetData(key, value); }
+  }
+
+  public void Dispose()
+  {
+    AppDomain.Unload(domain);
+    Directory.Delete(Folder, true);
+  }
+
+  // What follows runs inside the host's AppDomain.
+
+  /// <summary>Loads the plugins as the stand-in's start does and gives the first.</summary>
+  public static ISetupForm Plugin()
+  {
+    return MediaPortalApp.LoadPlugins()[0];
+  }
+
+  public static object Get(string key)
+  {
+    return AppDomain.CurrentDomain.GetData(key);
+  }
+
+  public static void Set(string key, object value)
+  {
+    AppDomain.CurrentDomain.SetData(key, value);
+  }
+
+  /// <summary>Calls the plugin's public method of that name.</summary>
+  public static object Call(ISetupForm plugin, string method)
+  {
+    return plugin.GetType().GetMethod(method).Invoke(plugin, null);
+  }
+
+  /// <summary>
+  /// Hands each modal dialog that opens on this thread to the handler, once, as a user answers it.
+  /// </summary>
+  public static void OnDialog(Action<Form> handler)
+  {
+    Timer timer = new Timer { Interval = 100 };
+    Form seen = null;
+    timer.Tick += delegate
+    {
+      Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+      if (form == null || form == seen || !form.Visible) return;
+      seen = form;
+      handler(form);
+    };
+    timer.Start();
+  }
+
+  /// <summary>The text a dialog shows, its title and the strings it holds.</summary>
+  public static string Text(Form form)
+  {
+    return form.Text + "|" + string.Join("|", form.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+      .Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(form)));
+  }
+}
