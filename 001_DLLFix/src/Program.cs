@@ -17,7 +17,7 @@ namespace DLLFix
             // Current folder
             String exeFolder = System.Reflection.Assembly.GetExecutingAssembly().Location;
             // Cuts the file name off the executable path, leaving its folder.
-            exeFolder = exeFolder.Substring(0, exeFolder.LastIndexOf('\\'));
+            exeFolder = exeFolder.Substring(0, exeFolder.LastIndexOf(Path.DirectorySeparatorChar));
 
             String[] dllFiles = System.IO.Directory.GetFiles(exeFolder, "*.dll");          
                         
@@ -71,7 +71,7 @@ namespace DLLFix
                                 var number = Encoding.ASCII.GetString(numberValue);
                                 stream.Write(numberValue, 0, numberValue.Length);
 
-                                Console.WriteLine(" - PATCHED: {0} with {1} value.", dllFile.Substring(dllFile.LastIndexOf('\\') + 1), number);
+                                Console.WriteLine(" - PATCHED: {0} with {1} value.", dllFile.Substring(dllFile.LastIndexOf(Path.DirectorySeparatorChar) + 1), number);
                                 
                                 // The counter only advances on a patch, so the numbers run on
                                 // across the patched files in the order they are listed.
