@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using MediaPortal;
 using MediaPortal.GUI.Library;
+using MediaPortal.Profile;
 
 /// <summary>
 /// A media center folder with the plugin installed as a user installs it (the plugin in
@@ -37,6 +38,13 @@ sealed class Host : IDisposable
   {
     if (domain != null) AppDomain.Unload(domain);
     domain = AppDomain.CreateDomain("MediaPortal", null, new AppDomainSetup { ApplicationBase = Folder });
+  }
+
+  /// <summary>Stores the plugin's settings (entry, value, entry, value, ...) in MultiShortcut.xml.</summary>
+  public void Configure(params string[] entriesAndValues)
+  {
+    using (Settings settings = new Settings(Path.Combine(Folder, "MultiShortcut.xml")))
+      for (int i = 0; i < entriesAndValues.Length; i += 2) settings.SetValue("MultiShortcut", entriesAndValues[i], entriesAndValues[i + 1]);
   }
 
   public void Run(CrossAppDomainDelegate code)

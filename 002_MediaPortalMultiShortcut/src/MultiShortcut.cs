@@ -70,7 +70,7 @@ namespace MediaPortal.MultiShortcut {
         public MultiShortcut() {
             //Plugin name same as dll filename
             m_Name = System.Reflection.Assembly.GetExecutingAssembly().Location;
-            string[] sList = m_Name.Split('\\');
+            string[] sList = m_Name.Split(Path.DirectorySeparatorChar);
             m_Name = sList[sList.Length - 1];
             sList = m_Name.Split('.');
             if (sList.Length > 0) {
@@ -78,9 +78,9 @@ namespace MediaPortal.MultiShortcut {
                 m_ID = FindID(ref m_Name);
             }
             using (Settings xmlreader = new Settings(MediaPortal.Configuration.Config.GetFile(MediaPortal.Configuration.Config.Dir.Config, "MultiShortcut.xml"))) {
-                // The id stored in the settings file replaces any id taken from the file name, and
-                // -1 is returned when none is stored.
-                m_ID = xmlreader.GetValueAsInt(m_Name, "pluginid", -1);
+                // The id stored in the settings file replaces any id taken from the file name, which
+                // stays when none is stored (-1 when the name has none either).
+                m_ID = xmlreader.GetValueAsInt(m_Name, "pluginid", m_ID);
                 // Stored inverted: 0 means the window is handled and 1 means it is not, and 1 is
                 // the default when the key is absent.
                 m_HandleMPWindow = xmlreader.GetValueAsInt(m_Name, "handlempwindow", 1) == 0;   //changed to 0=yes/1=no
