@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.ComponentModel;
+using System.Reflection;
 using System.Windows.Forms;
 using MediaPortal;
 using MediaPortal.GUI.Library;
@@ -105,10 +107,23 @@ sealed class Host : IDisposable
     timer.Start();
   }
 
-  /// <summary>The text a dialog shows, its title and the strings it holds.</summary>
-  public static string Text(Form form)
+  /// <summary>The texts a dialog shows: its title, its controls' texts and the strings it holds.</summary>
+  public static string Text(Control control)
   {
-    return form.Text + "|" + string.Join("|", form.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-      .Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(form)));
+    return control.Text + "|" + string.Join("|", control.Controls.Cast<Control>().Select(Text)) + "|" + string.Join("|",
+      control.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(control)));
+  }
+
+  /// <summary>The settings object that a dialog's property grid shows, or null.</summary>
+  public static object Settings(Control control)
+  {
+    PropertyGrid grid = control as PropertyGrid;
+    return grid != null ? grid.SelectedObject : control.Controls.Cast<Control>().Select(Settings).FirstOrDefault(o => o != null);
+  }
+
+  /// <summary>Enters a value in the property grid, as a user does.</summary>
+  public static void Enter(object settings, string property, object value)
+  {
+    TypeDescriptor.GetProperties(settings)[property].SetValue(settings, value);
   }
 }
