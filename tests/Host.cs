@@ -39,7 +39,7 @@ sealed class Host : IDisposable
   public void Restart()
   {
     if (domain != null) AppDomain.Unload(domain);
-    domain = AppDomain.CreateDomain("MediaPortal", null, new AppDomainSetup { ApplicationBase = Folder });
+    domain = AppDomain.CreateDomain("MediaPortal", null, new AppDomainSetup { ApplicationBase = Folder + Path.DirectorySeparatorChar });
   }
 
   /// <summary>Stores the plugin's settings (entry, value, entry, value, ...) in MultiShortcut.xml.</summary>
@@ -63,6 +63,7 @@ sealed class Host : IDisposable
   public void Dispose()
   {
     AppDomain.Unload(domain);
+    Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory); // the plugin moves it into its programs' folders
     Directory.Delete(Folder, true);
   }
 
