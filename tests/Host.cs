@@ -75,20 +75,9 @@ sealed class Host : IDisposable
     return MediaPortalApp.LoadPlugins()[0];
   }
 
-  public static object Get(string key)
-  {
-    return AppDomain.CurrentDomain.GetData(key);
-  }
-
   public static void Set(string key, object value)
   {
     AppDomain.CurrentDomain.SetData(key, value);
-  }
-
-  /// <summary>Calls the plugin's public method of that name.</summary>
-  public static object Call(ISetupForm plugin, string method)
-  {
-    return plugin.GetType().GetMethod(method).Invoke(plugin, null);
   }
 
   /// <summary>

@@ -45,18 +45,17 @@ namespace MediaPortal
       form.Controls.Add(panel);
       foreach (ISetupForm plugin in LoadPlugins())
       {
-        ISetupForm setup = plugin;
         string text, image, imageFocus, picture;
         if (plugin.GetHome(out text, out image, out imageFocus, out picture))
         {
           Button home = new Button { Text = text, AutoSize = true };
-          home.Click += delegate { GUIWindowManager.ActivateWindow(setup.GetWindowId()); };
+          home.Click += delegate { GUIWindowManager.ActivateWindow(plugin.GetWindowId()); };
           panel.Controls.Add(home);
         }
         if (plugin.HasSetup())
         {
           Button button = new Button { Text = "Setup " + plugin.PluginName(), AutoSize = true };
-          button.Click += delegate { setup.ShowPlugin(); };
+          button.Click += delegate { plugin.ShowPlugin(); };
           panel.Controls.Add(button);
         }
       }
