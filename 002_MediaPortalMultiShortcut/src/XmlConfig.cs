@@ -10,12 +10,10 @@ namespace MediaPortal.MultiShortcut
   {
     #region Methods
 
-    public void WriteXmlConfig(string fileName, string section, string entry, decimal value)
-    {
-      using (Settings xmlwriter = Open(fileName)) { xmlwriter.SetValue(section, entry, value); }
-    }
-
-    public void WriteXmlConfig(string fileName, string section, string entry, string value)
+    /// <summary>
+    /// Numbers and texts; a bool goes to the overload below.
+    /// </summary>
+    public void WriteXmlConfig(string fileName, string section, string entry, object value)
     {
       using (Settings xmlwriter = Open(fileName)) { xmlwriter.SetValue(section, entry, value); }
     }
