@@ -110,9 +110,14 @@ public class RunTests
         Host.Set("stopped", !g_Player.Playing);
         WaitFor(output, "Player: at");
         Host.Set("resumed", g_Player.CurrentFile + " " + (g_Player.CurrentPosition >= 0.5));
+        g_Player.Stop();
+        GUIWindowManager.ActivateWindow(plugin.GetWindowId());
+        Thread.Sleep(2000);
+        Host.Set("replayed", g_Player.Playing);
       });
       Assert.Equal(true, host["stopped"]);
       Assert.Equal("film.mkv True", host["resumed"]);
+      Assert.Equal(false, host["replayed"]);
     }
   }
 
@@ -155,9 +160,35 @@ public class RunTests
         states += Shown(plugin) + " " + output.ToString().Contains("InputDevices: stopped") + " ";
         for (int i = 0; i < 100 && !Shown(plugin); i++) Thread.Sleep(100);
         Host.Set("states", states + Shown(plugin) + " " + output.ToString().Contains("InputDevices: started"));
+        window.Close();
+        Application.DoEvents();
       });
       Assert.Equal("True False True True True", host["states"]);
       Assert.Equal(new[] { "main", "restart" }, Log(host, 2).Select(l => l.Split(' ')[0]).OrderBy(l => l));
+    }
+  }
+
+  [Fact]
+  public void Media_center_shows_after_a_waited_last_program_and_input_stops_only_with_the_window_hidden()
+  {
+    using (Host host = new Host())
+    {
+      host.Configure("PreExefile", Program(host, "pre", 0.5), "RunAfterPreviousExited", "yes", "handlempwindow", "0");
+      host.Run(() =>
+      {
+        StringWriter output = Capture();
+        ISetupForm plugin = Host.Plugin();
+        Form window = new Form { Text = "MediaPortal - " };
+        window.Show();
+        Application.DoEvents();
+        GUIWindowManager.ActivateWindow(plugin.GetWindowId());
+        string states = Shown(plugin) + " ";
+        window.Close();
+        Application.DoEvents();
+        GUIWindowManager.ActivateWindow(plugin.GetWindowId());
+        Host.Set("states", states + string.Join(" ", output.ToString().Split('\n').Where(l => l.StartsWith("InputDevices"))));
+      });
+      Assert.Equal("True InputDevices: stopped InputDevices: started", host["states"]);
     }
   }
 }

@@ -154,9 +154,10 @@ namespace MediaPortal.MultiShortcut {
             //Support language for plugin settings
             if (_PluginLangFileExist) {
                 // Get Mediaportal language.
-                Settings xmlreader = new Settings(MediaPortal.Configuration.Config.GetFile(MediaPortal.Configuration.Config.Dir.Config, "MediaPortal.xml"));
-                string languageName = xmlreader.GetValueAsString("skin", "language", "English");
-                LocalizeStrings.Load(languageName);
+                using (Settings xmlreader = new Settings(MediaPortal.Configuration.Config.GetFile(MediaPortal.Configuration.Config.Dir.Config, "MediaPortal.xml"))) {
+                    string languageName = xmlreader.GetValueAsString("skin", "language", "English");
+                    LocalizeStrings.Load(languageName);
+                }
             }
             _InstalledMPFolder = AppDomain.CurrentDomain.BaseDirectory;
         }
@@ -337,8 +338,10 @@ namespace MediaPortal.MultiShortcut {
                 // The picture name must begin with "hover_"; the file is looked up in the current
                 // skin's Media folder with ".png" added if missing.
                 if ((len < 6) || (m_Picture.Substring(0, 6) != "hover_")) { MessageBox.Show( LocalizeStrings.Get(16)); return false; }
-                Settings xmlpaths = new Settings(MediaPortal.Configuration.Config.GetFile(MediaPortal.Configuration.Config.Dir.Config, "MediaPortal.xml"));
-                string skindir = xmlpaths.GetValueAsString("skin", "name", string.Empty);
+                string skindir;
+                using (Settings xmlpaths = new Settings(MediaPortal.Configuration.Config.GetFile(MediaPortal.Configuration.Config.Dir.Config, "MediaPortal.xml"))) {
+                    skindir = xmlpaths.GetValueAsString("skin", "name", string.Empty);
+                }
                 string TestPicturePath = MediaPortal.Configuration.Config.GetFolder(MediaPortal.Configuration.Config.Dir.Skin) + @"\" + skindir + @"\Media\" + m_Picture;
                 bool EndsWithNotPng = !(m_Picture.EndsWith(".png"));
                 if (EndsWithNotPng) { TestPicturePath = TestPicturePath + ".png"; }
@@ -431,8 +434,7 @@ namespace MediaPortal.MultiShortcut {
             if ((m_StopPlayer) && (g_Player.Playing)) {
                 _CurrentPosition = g_Player.CurrentPosition;
                 _FilePlayed = g_Player.CurrentFile;
-                // TV is never flagged for resuming, and neither is playback in an external player;
-                // the flag stays as it was from an earlier press when TV is playing.
+                // TV is never flagged for resuming, and neither is playback in an external player.
                 if (!g_Player.IsTV) { _PlayerNeedRestart = !g_Player.IsExternalPlayer; }
                 g_Player.Stop();
             }
@@ -516,10 +518,11 @@ namespace MediaPortal.MultiShortcut {
 
               ls_Arguments = FillParametersRun( m_PostArguments,      m_PostVirtualKeyboardTextInput,       m_PostReplaceArguments,      m_PostClearProperties);
               RunProgram(   m_PostDirectory,   m_PostExeFile,   ls_Arguments, newProcess);
-              // The handler is attached after all three starts and refers to whichever program
-              // this shared process object started last; it fires only once that process ends,
-              // because raising events was enabled when the object was created.
-              newProcess.Exited += new EventHandler(newProcess_Exited);
+              // The handler is for whichever program this shared process object started last. When
+              // that program has already ended (it was waited on), its exit was raised before the
+              // handler existed, so the handler runs now; else it fires once that process ends.
+              if ((newProcess.StartInfo.FileName.Length > 0) && newProcess.HasExited) { newProcess_Exited(newProcess, EventArgs.Empty); }
+              else { newProcess.Exited += new EventHandler(newProcess_Exited); }
         }
 
         /// <summary>
@@ -594,16 +597,17 @@ namespace MediaPortal.MultiShortcut {
         /// </summary>
         private void HideMPWidow() {
             if (m_HandleMPWindow && !_MPWindowHidden) {
-            InputDevices.InputDevices.Stop();
             // The window is found by its exact title; if neither title matches, the window stays
-            // visible while input devices remain stopped.
+            // visible and input devices keep running.
             m_MP_WindowHWND = FindWindow("MediaPortal - ") ;                     
             if (m_MP_WindowHWND > 0) {         
+                InputDevices.InputDevices.Stop();
                 Win32Wrapper.ShowWindow(m_MP_WindowHWND, 0);          // hide MP window
                 _MPWindowHidden = true;
             } else {
               m_MP_WindowHWND = FindWindow("UNOFFICIAL Version Spéciale fr MediaPortal - ");                     
               if (m_MP_WindowHWND > 0) { 
+                  InputDevices.InputDevices.Stop();
                   Win32Wrapper.ShowWindow(m_MP_WindowHWND, 0);          // hide MP window
                   _MPWindowHidden = true;
               }
@@ -637,12 +641,14 @@ namespace MediaPortal.MultiShortcut {
                 Win32Wrapper.ShowWindow(m_MP_WindowHWND, 10) ;              // show MP window
                 _MPWindowHidden = false;
             }
-            // Resuming depends on the flag set when playback was stopped; the configuration check
-            // allows it only when stop is on and media center restart is off.
+            // Resuming depends on the flag set when playback was stopped for this press, and the
+            // flag is cleared after it; the configuration check allows it only when stop is on and
+            // media center restart is off.
             if (m_RestartPlayer && _PlayerNeedRestart) { 
                     g_Player.Play(_FilePlayed);
                     g_Player.SeekAbsolute(_CurrentPosition);
             }
+            _PlayerNeedRestart = false;
         }
 
         public bool ShowDefaultHome() {
