@@ -246,14 +246,14 @@ namespace MediaPortal.MultiShortcut {
                 MessageBox.Show("Missing file ! : " + _PluginLangFile);
                 return;
             }
-            Config szp = new Config();
-            szp.SetPropertyGrid(new ConfigWrapper(this));
-            szp.Text = LocalizeStrings.Get(11);
-            szp.button1.Text = LocalizeStrings.Get(13);
-            szp.button2.Text = LocalizeStrings.Get(14);
-            szp.VarVersion.Text = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString(); 
-            szp.VarVersion.Text = szp.VarVersion.Text.Substring(0, 3) ;
-            if (szp.ShowDialog() == DialogResult.OK) {
+            Config dialog = new Config();
+            dialog.SetPropertyGrid(new ConfigWrapper(this));
+            dialog.Text = LocalizeStrings.Get(11);
+            dialog.button1.Text = LocalizeStrings.Get(13);
+            dialog.button2.Text = LocalizeStrings.Get(14);
+            dialog.VarVersion.Text = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString(); 
+            dialog.VarVersion.Text = dialog.VarVersion.Text.Substring(0, 3) ;
+            if (dialog.ShowDialog() == DialogResult.OK) {
                 // Settings are saved only when every check passes; on failure the dialog reopens
                 // through recursion with the values entered so far.
                 if (ControlPictureName() && ControlDirectory() && ControlExefile() && ControlVirtualKeyboard() && ControlRestartPlayer() && ControlRunAfterPreviousExited()) {
@@ -587,7 +587,7 @@ namespace MediaPortal.MultiShortcut {
         }
 
         private void StartProcess (Process newProcess) {
-          try { if (newProcess.Start())HideMPWidow(); }
+          try { if (newProcess.Start())HideMPWindow(); }
           catch (Exception e) {throw e;}
         }
 
@@ -595,7 +595,7 @@ namespace MediaPortal.MultiShortcut {
         /// Stops input devices and hides the media center window only once per press; the hidden
         /// flag stops later program starts from doing it again.
         /// </summary>
-        private void HideMPWidow() {
+        private void HideMPWindow() {
             if (m_HandleMPWindow && !_MPWindowHidden) {
             // The window is found by its exact title; if neither title matches, the window stays
             // visible and input devices keep running.
