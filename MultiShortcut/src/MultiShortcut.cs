@@ -259,8 +259,8 @@ namespace MediaPortal.MultiShortcut {
                 if (ControlPictureName() && ControlDirectory() && ControlExefile() && ControlVirtualKeyboard() && ControlRestartPlayer() && ControlRunAfterPreviousExited()) {
                     // Every value is written twice, through the XML helper and through the
                     // settings file the constructor reads, and both use the inverted window flag.
-                    XmlConfig.WriteXmlConfig("MultiShortcut", m_Name, "pluginid", (Decimal)m_ID);
-                    XmlConfig.WriteXmlConfig("MultiShortcut", m_Name, "handlempwindow", (Decimal)((m_HandleMPWindow) ? 0 : 1));    //changed to 0=yes/1=no
+                    XmlConfig.WriteXmlConfig("MultiShortcut", m_Name, "pluginid", m_ID);
+                    XmlConfig.WriteXmlConfig("MultiShortcut", m_Name, "handlempwindow", ((m_HandleMPWindow) ? 0 : 1));    //changed to 0=yes/1=no
                     XmlConfig.WriteXmlConfig("MultiShortcut", m_Name, "caption", m_Caption);
                     XmlConfig.WriteXmlConfig("MultiShortcut", m_Name, "buttonimage", m_ButtonImg);
                     XmlConfig.WriteXmlConfig("MultiShortcut", m_Name, "buttonimagefocus", m_ButtonImgF);
@@ -474,13 +474,13 @@ namespace MediaPortal.MultiShortcut {
         /// </summary>
         private void CloseProcess (string sProcess) {
             Process[] myProcesses; 
-            myProcesses = Process.GetProcessesByName(sProcess) as Process[];
+            myProcesses = Process.GetProcessesByName(sProcess);
             foreach (System.Diagnostics.Process proc in myProcesses) { proc.CloseMainWindow(); }
             int i = 0;
             // The list is read again on each loop, so the loop ends early once no process of that
             // name is left.
             while ((myProcesses.Length > 0) && (i <= 20)) {
-                myProcesses = Process.GetProcessesByName(sProcess) as Process[]; 
+                myProcesses = Process.GetProcessesByName(sProcess); 
                 System.Threading.Thread.Sleep(100);
                 i++;
             }
@@ -615,9 +615,7 @@ namespace MediaPortal.MultiShortcut {
           }
         }
         private int FindWindow(string sWind) {
-            int myHWND= 0;
-              myHWND = Win32Wrapper.FindWindow(null, sWind);     //MP window name 
-              return myHWND;    
+            return Win32Wrapper.FindWindow(null, sWind);     //MP window name
         }
  
         /// <summary>
