@@ -205,14 +205,14 @@ namespace MediaPortal.MultiShortcut {
 
         public string Description() {
             string sDescription = "Adds button to homepage (dynamic id or static id !)";
-            if (_PluginLangFileExist) { sDescription = LocalizeStrings.Get(12); }
+            if (_PluginLangFileExist) { sDescription = LocalizeStrings.Get((int)LocalizedMessages.Description); }
             return sDescription;
         }
 
         public bool GetHome(out string strButtonText, out string strButtonImage, out string strButtonImageFocus, out string strPictureImage) {
             strButtonText    = m_Caption.Length>0 ? m_Caption : "-no name-";
             if (_PluginLangFileExist) {
-                strButtonText    = m_Caption.Length>0 ? m_Caption : LocalizeStrings.Get(15);
+                strButtonText    = m_Caption.Length>0 ? m_Caption : LocalizeStrings.Get((int)LocalizedMessages.noname);
             }
             strButtonImage   = m_ButtonImg;
             strButtonImageFocus = m_ButtonImgF;
@@ -248,9 +248,9 @@ namespace MediaPortal.MultiShortcut {
             }
             Config dialog = new Config();
             dialog.SetPropertyGrid(new ConfigWrapper(this));
-            dialog.Text = LocalizeStrings.Get(11);
-            dialog.button1.Text = LocalizeStrings.Get(13);
-            dialog.button2.Text = LocalizeStrings.Get(14);
+            dialog.Text = LocalizeStrings.Get((int)LocalizedMessages.SetupFormName);
+            dialog.button1.Text = LocalizeStrings.Get((int)LocalizedMessages.btn1);
+            dialog.button2.Text = LocalizeStrings.Get((int)LocalizedMessages.btn2);
             dialog.VarVersion.Text = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString(); 
             dialog.VarVersion.Text = dialog.VarVersion.Text.Substring(0, 3) ;
             if (dialog.ShowDialog() == DialogResult.OK) {
@@ -337,7 +337,7 @@ namespace MediaPortal.MultiShortcut {
                 int len = m_Picture.Length; 
                 // The picture name must begin with "hover_"; the file is looked up in the current
                 // skin's Media folder with ".png" added if missing.
-                if ((len < 6) || (m_Picture.Substring(0, 6) != "hover_")) { MessageBox.Show( LocalizeStrings.Get(16)); return false; }
+                if ((len < 6) || (m_Picture.Substring(0, 6) != "hover_")) { MessageBox.Show( LocalizeStrings.Get((int)LocalizedMessages.msgbox1)); return false; }
                 string skindir;
                 using (Settings xmlpaths = new Settings(MediaPortal.Configuration.Config.GetFile(MediaPortal.Configuration.Config.Dir.Config, "MediaPortal.xml"))) {
                     skindir = xmlpaths.GetValueAsString("skin", "name", string.Empty);
@@ -345,24 +345,24 @@ namespace MediaPortal.MultiShortcut {
                 string TestPicturePath = MediaPortal.Configuration.Config.GetFolder(MediaPortal.Configuration.Config.Dir.Skin) + @"\" + skindir + @"\Media\" + m_Picture;
                 bool EndsWithNotPng = !(m_Picture.EndsWith(".png"));
                 if (EndsWithNotPng) { TestPicturePath = TestPicturePath + ".png"; }
-                if (!System.IO.File.Exists(TestPicturePath)) { MessageBox.Show( LocalizeStrings.Get(17) + TestPicturePath); return false; }
+                if (!System.IO.File.Exists(TestPicturePath)) { MessageBox.Show( LocalizeStrings.Get((int)LocalizedMessages.msgbox2) + TestPicturePath); return false; }
             }
             return true;
         }
 
         public bool ControlDirectory () {
-            if ((m_PreDirectory != string.Empty) && (!System.IO.Directory.Exists(m_PreDirectory))) { MessageBox.Show( LocalizeStrings.Get(21) + m_PreDirectory); return false; }
-            if ((m_Directory != string.Empty)    && (!System.IO.Directory.Exists(m_Directory)   )) { MessageBox.Show( LocalizeStrings.Get(21) + m_Directory); return false; }
-            if ((m_PostDirectory != string.Empty) && (!System.IO.Directory.Exists(m_PostDirectory))) { MessageBox.Show( LocalizeStrings.Get(21) + m_PostDirectory); return false; }
+            if ((m_PreDirectory != string.Empty) && (!System.IO.Directory.Exists(m_PreDirectory))) { MessageBox.Show( LocalizeStrings.Get((int)LocalizedMessages.msgbox3) + m_PreDirectory); return false; }
+            if ((m_Directory != string.Empty)    && (!System.IO.Directory.Exists(m_Directory)   )) { MessageBox.Show( LocalizeStrings.Get((int)LocalizedMessages.msgbox3) + m_Directory); return false; }
+            if ((m_PostDirectory != string.Empty) && (!System.IO.Directory.Exists(m_PostDirectory))) { MessageBox.Show( LocalizeStrings.Get((int)LocalizedMessages.msgbox3) + m_PostDirectory); return false; }
             return true;
         }
 
         public bool ControlExefile () {
             // At least one of the three programs must be set.
-            if ((m_PreExeFile.Length == 0) && (m_ExeFile.Length == 0) && (m_PostExeFile.Length == 0)) { MessageBox.Show( LocalizeStrings.Get(26)); return false; }
-            if ((m_PreExeFile != string.Empty) && (!System.IO.File.Exists(m_PreExeFile))) { MessageBox.Show( LocalizeStrings.Get(25) + m_PreExeFile); return false; }
-            if ((m_ExeFile != string.Empty)    && (!System.IO.File.Exists(m_ExeFile)   )) { MessageBox.Show( LocalizeStrings.Get(25) + m_ExeFile); return false; }
-            if ((m_PostExeFile!= string.Empty) && (!System.IO.File.Exists(m_PostExeFile))) { MessageBox.Show( LocalizeStrings.Get(25) + m_PostExeFile); return false; }
+            if ((m_PreExeFile.Length == 0) && (m_ExeFile.Length == 0) && (m_PostExeFile.Length == 0)) { MessageBox.Show( LocalizeStrings.Get((int)LocalizedMessages.msgbox5)); return false; }
+            if ((m_PreExeFile != string.Empty) && (!System.IO.File.Exists(m_PreExeFile))) { MessageBox.Show( LocalizeStrings.Get((int)LocalizedMessages.msgbox4) + m_PreExeFile); return false; }
+            if ((m_ExeFile != string.Empty)    && (!System.IO.File.Exists(m_ExeFile)   )) { MessageBox.Show( LocalizeStrings.Get((int)LocalizedMessages.msgbox4) + m_ExeFile); return false; }
+            if ((m_PostExeFile!= string.Empty) && (!System.IO.File.Exists(m_PostExeFile))) { MessageBox.Show( LocalizeStrings.Get((int)LocalizedMessages.msgbox4) + m_PostExeFile); return false; }
             return true;
         }
 
@@ -372,13 +372,13 @@ namespace MediaPortal.MultiShortcut {
         public bool ControlVirtualKeyboard () {
             if (((m_PreExeFile.Length == 0) && (m_PreUseVirtualKeyboard))
             || ((m_ExeFile.Length == 0) && (m_UseVirtualKeyboard))
-            || ((m_PostExeFile.Length == 0) && (m_PostUseVirtualKeyboard))) { MessageBox.Show(LocalizeStrings.Get(27)); return false; }
+            || ((m_PostExeFile.Length == 0) && (m_PostUseVirtualKeyboard))) { MessageBox.Show(LocalizeStrings.Get((int)LocalizedMessages.msgbox6)); return false; }
             return true;
         }
 
         public bool ControlRestartPlayer() {
             // Resuming playback needs playback stopped and no media center restart.
-            if ((m_RestartPlayer) && ((m_RestartMP) || (!m_StopPlayer))) { MessageBox.Show(LocalizeStrings.Get(31)); return false; }
+            if ((m_RestartPlayer) && ((m_RestartMP) || (!m_StopPlayer))) { MessageBox.Show(LocalizeStrings.Get((int)LocalizedMessages.msgbox7)); return false; }
             return true;
         }
 
@@ -387,10 +387,10 @@ namespace MediaPortal.MultiShortcut {
         /// on.
         /// </summary>
         public bool ControlRunAfterPreviousExited() {
-            if (m_RunAfterPreviousExited && (m_PreExeFile == String.Empty))  { MessageBox.Show( LocalizeStrings.Get(36)); return false; }
+            if (m_RunAfterPreviousExited && (m_PreExeFile == String.Empty))  { MessageBox.Show( LocalizeStrings.Get((int)LocalizedMessages.msgbox8)); return false; }
 
             if ((m_PostRunAfterPreviousExited) && (m_PreExeFile == String.Empty)) {   // 1st is empty
-                if ((m_ExeFile == String.Empty) || ((m_ExeFile != String.Empty) && (m_RunAfterPreviousExited))) { MessageBox.Show( LocalizeStrings.Get(36)); return false; }
+                if ((m_ExeFile == String.Empty) || ((m_ExeFile != String.Empty) && (m_RunAfterPreviousExited))) { MessageBox.Show( LocalizeStrings.Get((int)LocalizedMessages.msgbox8)); return false; }
             }
             return true;
         }
