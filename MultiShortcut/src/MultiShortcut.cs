@@ -490,9 +490,6 @@ namespace MediaPortal.MultiShortcut {
           }
 
         private void RunPrograms() {
-              // The start info built from the plugin name is never passed to the process; every
-              // program is started through the shared process object below.
-              ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo(PluginName());
               System.Diagnostics.Process newProcess = new System.Diagnostics.Process();
               newProcess.StartInfo.UseShellExecute = true;
               newProcess.EnableRaisingEvents = true;
@@ -624,7 +621,6 @@ namespace MediaPortal.MultiShortcut {
         /// </summary>
         private void newProcess_Exited(object sender, EventArgs e) {
             if (m_RestartMP) {
-                ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo(PluginName());
                 System.Diagnostics.Process nProcess = new System.Diagnostics.Process();
                 nProcess.StartInfo.UseShellExecute = true;
                 nProcess.EnableRaisingEvents = false;
